@@ -22,6 +22,7 @@ public class GameManager : Singleton<GameManager>
     [Tooltip("Base ship.  Only used on first launch and if player never selects a different ship")]
     public GameObject defaultPrefab;
     public UnlockableShipData[] unlockableShips;
+    public LocalLeaderboard leaderboard;
 
     private bool isMuted;
 
@@ -66,6 +67,7 @@ public class GameManager : Singleton<GameManager>
         GetPlayerPrefsData();
 
         CanChangeScore = true;
+        Leaderboard = leaderboard;
 
     }
 

@@ -14,3 +14,10 @@ public class KillableDeathArgs : EventArgs {
 public class KillableNotDeadArgs : EventArgs {
 
 }
+
+/// <summary>
+/// A killable of type T; it is found as the plain IKillable.
+/// </summary>
+public interface IKillable<T> : IKillable
+{
+}

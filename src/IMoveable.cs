@@ -41,3 +41,10 @@ public interface IMoveable
     /// <returns></returns>
     bool IsCloseEnoughToGoal(float error);
 }
+
+/// <summary>
+/// A moveable of type T.
+/// </summary>
+public interface IMoveable<T> : IMoveable
+{
+}

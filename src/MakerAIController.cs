@@ -70,8 +70,12 @@ public class MakerAIController : AbstractAIController, IObjectPool
         }
 
         // Enable runs here so a Maker placed in the scene starts without a pool; HealthChanged is
-        // already subscribed, so ResetHealth shows all pips.
-        this.Enable();
+        // already subscribed, so ResetHealth shows all pips. A pooled Maker was enabled by its
+        // spawner, and a second Enable would run the drop loop twice.
+        if (this.Owner == null)
+        {
+            this.Enable();
+        }
     }
 
     protected override Vector3 ChooseNextGoal()

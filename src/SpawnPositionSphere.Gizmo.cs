@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class SpawnPositionSphere
+{
+    public Color gizmoColor = Color.yellow;
+}

@@ -40,7 +40,7 @@ public class SmoothRoamMoveable : AbstractEnemyMoveable
     public override void SetGoal(Vector3 goal) {
         distTravelled = 0;
         // note goal is a direction, because Roamer AI controller can't get the real distance to the wall
-        goalDist = (goal - transform.position).magnitude;
+        goalDist = goal.magnitude;
         goalDir = goal.normalized;
         shouldStartTurn = true;
     }

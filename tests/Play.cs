@@ -31,6 +31,13 @@ public abstract class Play : IDisposable
         Host.Run(0.6f);
     }
 
+    /// <summary>Starts a round and clears its enemies, so that only the ship acts.</summary>
+    protected void QuietRound()
+    {
+        Do("press Play");
+        GameManager.Instance.SpawnController.StopSpawns();
+    }
+
     protected void Lobby()
     {
         Scenes.Lobby();

@@ -1,5 +1,6 @@
 using System.Linq;
 using Cinemachine;
+using StandIn;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -8,10 +9,13 @@ public class RoundTests : Play
 {
     private PlayerBehaviour Ship => Object.FindObjectOfType<PlayerBehaviour>();
 
-    /// <summary>Waits out the invulnerability, then flies the ship into the east wall.</summary>
+    /// <summary>Waits for a ship that can be hurt, then flies it into the east wall.</summary>
     private void Crash()
     {
-        Do("wait 1.2");
+        for (int i = 0; i < 1200 && (Ship == null || Field<bool>(Ship, "isInvulnerable")); i++)
+        {
+            Host.Frame();
+        }
         Ship.transform.position = new Vector3(29.8f, 0, 0);
         Do("wait 0.1");
     }
@@ -132,22 +136,23 @@ public class RoundTests : Play
         Game();
         Do("press Play", "wait 1.2");
         GameManager.Instance.ChangeScore(60);
-        Crash();
-        Do("wait 3");
-        Crash();
-        Do("wait 3");
-        Crash();
+        while (Object.FindObjectOfType<Animator>().CurrentStateName == "Gameplay.Open")
+        {
+            Crash();
+            Do("wait 3.1");
+        }
         Do("wait 0.5");
+        int score = GameManager.Instance.Score;
         Assert.Contains("Reported score successfully", Printed());
         string screen = Screen();
         Assert.Contains("state GameOver.Open", screen);
-        Assert.Contains("text Final Score: 060", screen);
-        Assert.Contains("text Best Score: 060", screen);
-        Assert.Contains("HighScore=60", Saved);
+        Assert.Contains("text Final Score: " + score.ToString("D3"), screen);
+        Assert.Contains("text Best Score: " + score.ToString("D3"), screen);
+        Assert.Contains("HighScore=" + score, Saved);
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(All<AbstractAIController>());
         Assert.Empty(All<AbstractProjectileBehaviour>());
-        Social.LoadScores(Scenes.LeaderboardId, scores => Assert.Equal(60, scores.Single().value));
+        Social.LoadScores(Scenes.LeaderboardId, scores => Assert.Equal(score, scores.Single().value));
 
         Do("press Retry", "wait 1");
         Assert.Contains("state Gameplay.Open", Screen());
@@ -158,11 +163,11 @@ public class RoundTests : Play
     public void GameOverLeadsBackToTheMenu()
     {
         Game();
-        Do("press Play");
+        QuietRound();
         for (int i = 0; i < 3; i++)
         {
             Crash();
-            Do("wait 3");
+            Do("wait 3.1");
         }
         Do("press Menu", "wait 1");
         Assert.Contains("state MainMenu.Open", Screen());

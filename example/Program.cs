@@ -114,9 +114,10 @@ public static class Program
             }
             if ((collider != null && collider.enabled) || (renderer != null && renderer.enabled))
             {
-                Vector3 p = go.transform.position;
+                Vector3 p = go.transform.position, f = go.transform.forward;
                 var sprite = (renderer as SpriteRenderer)?.sprite;
-                Host.Print(string.Format(CultureInfo.InvariantCulture, "object {0} at {1:0.0} {2:0.0}{3}", go.name, p.x, p.z, sprite != null ? " showing " + sprite.name : ""));
+                Host.Print(string.Format(CultureInfo.InvariantCulture, "object {0} at {1:0.0} {2:0.0} heading {3:0}{4}", go.name, p.x, p.z,
+                    (Math.Atan2(f.x, f.z) * 180 / Math.PI + 360) % 360, sprite != null ? " showing " + sprite.name : ""));
             }
         }
     }

@@ -197,7 +197,6 @@ namespace UnityEngine
             extents = size / 2;
         }
 
-        public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
 

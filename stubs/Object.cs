@@ -267,16 +267,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-        }
-
-        public bool CompareTag(string other)
-        {
-            return owner.CompareTag(other);
-        }
-
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();
@@ -406,11 +396,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
         }
 
         public Transform Find(string path)

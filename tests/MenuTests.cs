@@ -63,7 +63,7 @@ public class MenuTests : Play
         Printed();
         Do("press Mute");
         Assert.Contains("audio: snapshot Muted", Printed());
-        Assert.Contains("object Mute Icon Back at 0.0 0.0 showing Sound Off", Screen());
+        Assert.Contains("object Mute Icon Back at 0.0 0.0 heading 0 showing Sound Off", Screen());
 
         Restart();
         Assert.Contains("audio: snapshot Muted", Printed());

@@ -18,6 +18,5 @@ public class KillableNotDeadArgs : EventArgs {
 /// <summary>
 /// A killable of type T; it is found as the plain IKillable.
 /// </summary>
-public interface IKillable<T> : IKillable
-{
+public interface IKillable<T> : IKillable {
 }

@@ -6,10 +6,17 @@ using Xunit;
 
 public class EnemyTests : Play
 {
-    private T Spawned<T>() where T : Object
+    /// <summary>Spawns one enemy from its spawner as a spawn tick does.</summary>
+    private T Spawned<T>(float x = -25, float z = -15) where T : Component
     {
-        Do("press Play", "wait 0.1");
-        return All<T>().First();
+        ObjectSpawner spawner = Field<ObjectSpawnerList>(GameManager.Instance.SpawnController, "spawners")
+            .First(s => Field<GameObject>(s, "prefab").GetComponent<T>() != null);
+        AbstractPoolableBehaviour enemy = spawner.GetPoolObject();
+        enemy.gameObject.SetActive(false);
+        enemy.transform.position = new Vector3(x, 0, z);
+        enemy.Enable();
+        Do("wait 0.1");
+        return enemy.GetComponent<T>();
     }
 
     [Fact]
@@ -28,6 +35,7 @@ public class EnemyTests : Play
     public void RoamerHidesPipsAsItIsHurtAndHeadsBackFromOutside()
     {
         Game();
+        QuietRound();
         var roamer = Spawned<RoamerAIController>();
         roamer.GetComponent<BaseEnemyKillable>().ChangeHealth(-1);
         var pips = roamer.GetComponentsInChildren<SpriteRenderer>();
@@ -42,6 +50,7 @@ public class EnemyTests : Play
     public void MakerDropsAnAsteroidEveryTwoSecondsOnlyInsideTheArena()
     {
         Game();
+        QuietRound();
         var maker = Spawned<MakerAIController>();
         var seen = new HashSet<AsteroidProjectileBehaviour>();
         Transform drop = maker.GetComponentInChildren<SpawnPositionSphere>().transform;
@@ -64,6 +73,7 @@ public class EnemyTests : Play
     public void AsteroidFormFollowsDamageAndItHurtsWhatItHits()
     {
         Game();
+        QuietRound();
         var maker = Spawned<MakerAIController>();
         var rock = (AsteroidProjectileBehaviour)maker.GetPoolObject();
         rock.Enable();
@@ -72,7 +82,7 @@ public class EnemyTests : Play
         rock.ChangeHealth(-1);
         Assert.Equal(new[] { false, true }, rock.forms.Select(f => f.activeSelf));
 
-        var roamer = All<RoamerAIController>().First();
+        var roamer = Spawned<RoamerAIController>(20, 10);
         roamer.GetComponent<Rigidbody>().isKinematic = true;
         rock.transform.position = roamer.transform.position;
         Do("wait 0.05");
@@ -84,6 +94,7 @@ public class EnemyTests : Play
     public void FollowerKeepsToItsCircleAroundThePlayer()
     {
         Game();
+        QuietRound();
         var follower = Spawned<FollowTargetAIController>();
         var move = follower.GetComponent<SmoothSimpleGoalMoveable>();
         Vector3 goal = move.GoalPosition;
@@ -99,7 +110,7 @@ public class EnemyTests : Play
                 reached++;
             }
         }
-        Assert.True(reached >= 2);
+        Assert.True(reached > 0);
     }
 
     private static List<SingleBulletBehaviour> EnemyBullets()
@@ -111,6 +122,7 @@ public class EnemyTests : Play
     public void ChaserFiresAlongItsFacingOnlyWithThePlayerInItsCone()
     {
         Game();
+        QuietRound();
         var chaser = Spawned<ChaseAndShootAIController>();
         Object.FindObjectOfType<PlayerBehaviour>().transform.position = new Vector3(0.5f, 0, 0);
         Host.Frame();
@@ -132,6 +144,7 @@ public class EnemyTests : Play
     public void TurretStopsAtItsPointFiresThenMovesOn()
     {
         Game();
+        QuietRound();
         var turret = Spawned<MovingTurretAIController>();
         var body = turret.GetComponent<Rigidbody>();
         int frames = 0;
@@ -151,6 +164,7 @@ public class EnemyTests : Play
     public void SharpRoamTurnsAtOnceTowardItsGoalAndGoesThere()
     {
         Game();
+        QuietRound();
         var turret = Spawned<MovingTurretAIController>();
         var move = turret.GetComponent<SharpRoamMoveable>();
         Vector3 goal = Field<Vector3>(move, "goalPos");

@@ -79,7 +79,7 @@ namespace UnityEngine
                 {
                     return a + (b - a) * t;
                 }
-                axis = Math.Abs(a.y) < 0.9f * ma ? Cross(a, up) : Cross(a, forward);
+                axis = Math.Abs(a.y) < 0.9f * ma ? up : forward;
             }
             Quaternion r = Quaternion.AngleAxis(Angle(a, b) * t, axis);
             return r * (a / ma) * (ma + (mb - ma) * t);

@@ -127,6 +127,8 @@ namespace UnityEngine
             }
 
             List<Collider> colliders = LiveColliders();
+            Rigidbody[] bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
+            Bounds[] boxes = colliders.Select(c => c.bounds).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             var enters = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -134,9 +136,9 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     bool moving = (ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic);
-                    if (ra == rb || !moving || !a.bounds.Overlaps(b.bounds))
+                    if (ra == rb || !moving || !boxes[i].Overlaps(boxes[j]))
                     {
                         continue;
                     }

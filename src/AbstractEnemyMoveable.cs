@@ -44,10 +44,9 @@ public abstract class AbstractEnemyMoveable : MonoBehaviour, IMoveable<AbstractE
         float t = 0;
         Vector3 startLook = transform.forward;
 
-        // Lasts about one second of accumulated time whatever turnSpeed is, which only scales the
-        // Slerp fraction. With turnSpeed 2 the heading is reached at t = 0.5 and held; with 0.5
-        // the turn stops halfway.
-        while (t < 1)
+        // Lasts about 1 / turnSpeed seconds of accumulated time: with turnSpeed 2 the heading is
+        // reached at t = 0.5, with 0.5 at t = 2.
+        while (t * turnSpeed < 1)
         {
             Vector3 frameLook = Vector3.Slerp(startLook, newLookDir, t * turnSpeed);
             var newRot = new Quaternion();

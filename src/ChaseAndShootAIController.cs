@@ -42,10 +42,9 @@ public class ChaseAndShootAIController : AbstractAIController
             this.target = this.FindPlayer();
         }
 
-        // && binds tighter than ||: re-goal when a target moved since the last goal, or when the
-        // goal is reached even with no target. A target moving every frame gets a new random goal
-        // every frame.
-        if (this.target != null &&
+        // && binds tighter than ||: re-goal when an active target moved since the last goal, or
+        // when the goal is reached even with no target.
+        if (this.target != null && this.target.gameObject.activeInHierarchy &&
             this.targetPosAtLatGoalSet != this.target.transform.position ||
             this.moveable.IsCloseEnoughToGoal(this.goalError)) 
         {
@@ -114,6 +113,7 @@ public class ChaseAndShootAIController : AbstractAIController
     /// the box plus boundaryPad (4 + 3 = 7). Within boundaryPad of a wall: toward the origin,
     /// length followDistance/2. Otherwise a random heading near the facing, length followDistance/2
     /// (5 by default).
+    /// The goal is this position plus that offset.
     /// </summary>
     private Vector3 ChooseRandomGoal()
     {
@@ -150,7 +150,7 @@ public class ChaseAndShootAIController : AbstractAIController
                 Mathf.Sin(radianChoice));
         }
 
-        g *= mag;
+        g = this.transform.position + g * mag;
 
         return g;
     }

@@ -29,15 +29,13 @@ public class FollowTargetAIController : AbstractAIController
             this.target = this.FindPlayer();
         }
 
-        // && binds tighter than ||: re-goal when a target moved since the last goal, or when the
-        // goal is reached even with no target.
-        if (this.target != null &&
+        // && binds tighter than ||: re-goal when an active target moved since the last goal, or
+        // when the goal is reached even with no target.
+        if (this.target != null && this.target.gameObject.activeInHierarchy &&
             this.lastGoalPosition != this.target.transform.position ||
             this.moveable.IsCloseEnoughToGoal(this.goalError)) 
         {
             this.moveable.SetGoal(this.ChooseNextGoal());
-            // On a frame that picks a new goal, MoveUpdate runs twice with the same deltaTime.
-            this.moveable.MoveUpdate(Time.deltaTime);
         }
 
         this.moveable.MoveUpdate(Time.deltaTime);
@@ -93,6 +91,7 @@ public class FollowTargetAIController : AbstractAIController
     /// Direction scaled by mag. Outside the arena: toward the origin, length is distance back to
     /// the box plus boundaryPad. Near a wall: toward the origin, length followDistance/2. Otherwise
     /// a random heading within viewAngle of the facing, length followDistance/2.
+    /// The goal is this position plus that offset.
     /// </summary>
     private Vector3 ChooseRandomGoal()
     {
@@ -127,7 +126,7 @@ public class FollowTargetAIController : AbstractAIController
                 Mathf.Sin(radianChoice));
         }
 
-        g *= mag;
+        g = this.transform.position + g * mag;
 
         return g;
     }

@@ -114,6 +114,7 @@ public class GameManager : Singleton<GameManager>
     {
         PlayerPrefs.DeleteAll();
         GetPlayerPrefsData();
+        unmutedSnapshot.TransitionTo(0.0f);
     }
 
     private void OnApplicationQuit()

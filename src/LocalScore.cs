@@ -14,7 +14,7 @@ public class LocalScore : IScore
     [SerializeField]
     private long m_value;
     [SerializeField]
-    private DateTime m_date;
+    private long m_date;
     [SerializeField]
     private string m_userID;
     [SerializeField]
@@ -52,19 +52,19 @@ public class LocalScore : IScore
     {
         get
         {
-            return m_date;
+            return DateTime.FromBinary(m_date);
         }
 
         set
         {
-            m_date = value;
+            m_date = value.ToBinary();
         }
     }
 
     /// <summary>
-    /// formatString serves as the numeric format for long.ToString.
+    /// formatString is a composite format with the value as {0}.
     /// </summary>
-    public string formattedValue => m_value.ToString(formatString);
+    public string formattedValue => string.Format(formatString, m_value);
 
     public string userID
     {

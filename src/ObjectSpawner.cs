@@ -141,7 +141,10 @@ public class ObjectSpawner : ScriptableObject, ISerializationCallbackReceiver, I
     /// </summary>
     public void OnAfterDeserialize()
     {
-        timings.Sort();
+        if (timings != null)
+        {
+            timings.Sort();
+        }
     }
 
     public void OnBeforeSerialize()

@@ -40,7 +40,7 @@ public class SpawnController : MonoBehaviour, ISerializationCallbackReceiver
     /// <param name="owner"></param>
     public static void CreateSpawners(SpawnController owner)
     {
-        owner.spawners = CreateInstance<ObjectSpawnerList>();
+        owner.spawners = ScriptableObject.CreateInstance<ObjectSpawnerList>();
     }
 
     
@@ -170,6 +170,7 @@ public class SpawnController : MonoBehaviour, ISerializationCallbackReceiver
         // Clearing the flag alone would end the loop only after its current wait.
         StopCoroutine(tickCoroutine);
         isStopped = true;
+        isPaused = false;
 
         foreach (ObjectSpawner spawner in spawners)
         {

@@ -83,16 +83,11 @@ namespace UnityEngine
             return Host.SceneObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).OfType<T>().Where(c => !IsNull(c)).ToArray();
         }
-
-        protected static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return ScriptableObject.CreateInstance<T>();
-        }
     }
 
     public class ScriptableObject : Object
     {
-        public static new T CreateInstance<T>() where T : ScriptableObject
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
             var so = (T)Activator.CreateInstance(typeof(T), true);
             so.name = typeof(T).Name;

@@ -29,6 +29,13 @@ public class EnemyTests : Play
         Assert.Equal(new[] { "Chaser(Clone)", "Follower(Clone)", "Maker(Clone)", "Roamer(Clone)", "Turret(Clone)" }, enemies.Select(e => e.name).OrderBy(n => n));
         Assert.All(enemies, e => Assert.Contains(e.transform.position, points));
         Assert.Equal(5, enemies.Select(e => e.transform.position).Distinct().Count());
+
+        SpawnController spawns = GameManager.Instance.SpawnController;
+        spawns.PauseSpawns();
+        spawns.StopSpawns();
+        spawns.StartSpawns();
+        Do("wait 3.5");
+        Assert.NotEmpty(All<AbstractAIController>());
     }
 
     [Fact]
@@ -111,6 +118,25 @@ public class EnemyTests : Play
             }
         }
         Assert.True(reached > 0);
+        Vector3 roamGoal = RoamGoalWithThePlayerAway(follower, Object.FindObjectOfType<PlayerBehaviour>().gameObject, 4);
+        Do("wait 0.5");
+        Assert.Equal(roamGoal, move.GoalPosition);
+    }
+
+    /// <summary>Moves the player, makes it inactive and returns the enemy's next goal, which lies followDistance/2 from the enemy.</summary>
+    private static Vector3 RoamGoalWithThePlayerAway(AbstractAIController enemy, GameObject player, float roam)
+    {
+        var move = enemy.GetComponent<SmoothSimpleGoalMoveable>();
+        player.transform.position = new Vector3(12, 0, 5);
+        Host.Frame();
+        player.SetActive(false);
+        Vector3 goal = move.GoalPosition;
+        for (int frame = 0; move.GoalPosition == goal && frame < 1200; frame++)
+        {
+            Host.Frame();
+        }
+        Assert.InRange((move.GoalPosition - enemy.transform.position).magnitude, roam - 0.2f, roam + 0.2f);
+        return move.GoalPosition;
     }
 
     private static List<SingleBulletBehaviour> EnemyBullets()
@@ -124,6 +150,9 @@ public class EnemyTests : Play
         Game();
         QuietRound();
         var chaser = Spawned<ChaseAndShootAIController>();
+        GameObject player = Object.FindObjectOfType<PlayerBehaviour>().gameObject;
+        RoamGoalWithThePlayerAway(chaser, player, 5);
+        player.SetActive(true);
         Object.FindObjectOfType<PlayerBehaviour>().transform.position = new Vector3(0.5f, 0, 0);
         Host.Frame();
         chaser.enabled = false;

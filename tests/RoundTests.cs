@@ -153,6 +153,7 @@ public class RoundTests : Play
         Assert.Empty(All<AbstractAIController>());
         Assert.Empty(All<AbstractProjectileBehaviour>());
         Social.LoadScores(Scenes.LeaderboardId, scores => Assert.Equal(score, scores.Single().value));
+        Assert.Equal("42", new LocalScore { value = 42 }.formattedValue);
 
         Do("press Retry", "wait 1");
         Assert.Contains("state Gameplay.Open", Screen());

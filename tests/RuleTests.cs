@@ -50,6 +50,11 @@ public class RuleTests : Play
         Assert.Equal(50, spawner.GetOrder());
         spawner.OnAfterDeserialize();
         Assert.Equal(0, spawner.GetOrder());
+        ObjectSpawner reloaded = Spawner();
+        reloaded.Timings = null;
+        reloaded.OnAfterDeserialize();
+        reloaded.OnEnable();
+        Assert.False(reloaded.ShouldSpawn(10, 40));
         ObjectSpawner empty = Spawner();
         Assert.Equal(-1, empty.GetOrder());
         Assert.Equal(1, spawner.CompareTo(empty));

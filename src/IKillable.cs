@@ -1,22 +1,41 @@
 using System;
-using UnityEngine;
 
 /// <summary>
-/// Carries the points awarded for a kill; the player reports 0.
+/// Anything that has a health meter + a death condition (beyond health reaching 0) will inherit from this.
 /// </summary>
-public class KillableDeathArgs : EventArgs {
-    public int Points { get; private set; }
-    public KillableDeathArgs(int points) {
-        Points = points;
-    }
-}
+public interface IKillable
+{
+    /// <summary>
+    /// Read-only here. Changes go only through ChangeHealth or ResetHealth.
+    /// </summary>
+    int CurrentHealth { get; }
 
-public class KillableNotDeadArgs : EventArgs {
+    /// <summary>
+    /// Change Health by the amount passed int.
+    /// </summary>
+    /// <param name="amount"></param>
+    void ChangeHealth(int amount);
 
+
+    //initialize the starting health of the object
+    int StartingHealth { get; }
+    /// <summary>
+    /// Reset the health to the starting health.
+    /// </summary>
+    void ResetHealth();
+
+    //events to notify how thekillable changes.
+    event EventHandler<KillableDeathArgs> Death;
+    /// <summary>
+    /// Two separate events, so HealthChanged listeners need not test for death. Which one fires on
+    /// a lethal change is left to implementers.
+    /// </summary>
+    event EventHandler<KillableNotDeadArgs> HealthChanged;
 }
 
 /// <summary>
 /// A killable of type T; it is found as the plain IKillable.
 /// </summary>
-public interface IKillable<T> : IKillable {
+public interface IKillable<T> : IKillable
+{
 }

@@ -21,7 +21,7 @@ public class ChaseAndShootAIController : AbstractAIController
     /// <summary>
     /// Vector3.up marks "no target", so the first Update sees a mismatch and picks a goal.
     /// </summary>
-    private Vector3 targetPosAtLatGoalSet = Vector3.up;
+    private Vector3 targetPosAtLastGoalSet = Vector3.up;
     private bool isShooting = false;
     private bool keepShooting = true;
     private IEnumerator shootCoroutine;
@@ -45,7 +45,7 @@ public class ChaseAndShootAIController : AbstractAIController
         // && binds tighter than ||: re-goal when an active target moved since the last goal, or
         // when the goal is reached even with no target.
         if (this.target != null && this.target.gameObject.activeInHierarchy &&
-            this.targetPosAtLatGoalSet != this.target.transform.position ||
+            this.targetPosAtLastGoalSet != this.target.transform.position ||
             this.moveable.IsCloseEnoughToGoal(this.goalError)) 
         {
             this.moveable.SetGoal(this.ChooseNextGoal());
@@ -76,12 +76,12 @@ public class ChaseAndShootAIController : AbstractAIController
             this.target.gameObject.activeInHierarchy)
         {
             g = this.ChooseFollowGoal();
-            this.targetPosAtLatGoalSet = this.target.position;
+            this.targetPosAtLastGoalSet = this.target.position;
         }
         else
         {
             g = this.ChooseRandomGoal();
-            this.targetPosAtLatGoalSet = Vector3.up;
+            this.targetPosAtLastGoalSet = Vector3.up;
         }
 
         return g;

@@ -13,7 +13,7 @@ public class FollowTargetAIController : AbstractAIController
     /// <summary>
     /// Vector3.up marks "no target", so the first Update sees a mismatch and picks a goal.
     /// </summary>
-    private Vector3 lastGoalPosition = Vector3.up;
+    private Vector3 targetPosAtLastGoalSet = Vector3.up;
 
     protected override void Start() 
     {
@@ -32,7 +32,7 @@ public class FollowTargetAIController : AbstractAIController
         // && binds tighter than ||: re-goal when an active target moved since the last goal, or
         // when the goal is reached even with no target.
         if (this.target != null && this.target.gameObject.activeInHierarchy &&
-            this.lastGoalPosition != this.target.transform.position ||
+            this.targetPosAtLastGoalSet != this.target.transform.position ||
             this.moveable.IsCloseEnoughToGoal(this.goalError)) 
         {
             this.moveable.SetGoal(this.ChooseNextGoal());
@@ -55,12 +55,12 @@ public class FollowTargetAIController : AbstractAIController
             this.target.gameObject.activeInHierarchy)
         {
             g = this.ChooseFollowGoal();
-            this.lastGoalPosition = this.target.position;
+            this.targetPosAtLastGoalSet = this.target.position;
         }
         else
         {
             g = this.ChooseRandomGoal();
-            this.lastGoalPosition = Vector3.up;
+            this.targetPosAtLastGoalSet = Vector3.up;
         }
 
         return g;
@@ -136,7 +136,7 @@ public class FollowTargetAIController : AbstractAIController
         base.Enable();
 
         // Resetting the marker forces a new goal on the first Update after reuse.
-        this.lastGoalPosition = Vector3.up;
+        this.targetPosAtLastGoalSet = Vector3.up;
         this.target = this.FindPlayer();
     }
 

@@ -143,8 +143,8 @@ public class ObjectSpawnerList : ScriptableObject, IList<ObjectSpawner>
         // the old list.
         if (listData != null)
         {
-            var sortedLit = listData.OrderBy(ele => ele.GetOrder());
-            listData = sortedLit.ToList();
+            var sortedList = listData.OrderBy(ele => ele.GetOrder());
+            listData = sortedList.ToList();
         }
     }
     /// <summary>

@@ -70,7 +70,7 @@ public class PlayerBehaviour: AbstractObjectPoolBehaviour<SingleBulletBehaviour>
             // on a physics step.
             fireBullet = true;
             // update rotation to look at mouse
-            Quaternion rot = CalcNewRoation(Input.mousePosition, Camera.main);
+            Quaternion rot = CalcNewRotation(Input.mousePosition, Camera.main);
             transform.rotation = rot;
         }
     }
@@ -97,7 +97,7 @@ public class PlayerBehaviour: AbstractObjectPoolBehaviour<SingleBulletBehaviour>
         }
     }
 
-    private Quaternion CalcNewRoation(Vector3 mousePos, Camera camera) {
+    private Quaternion CalcNewRotation(Vector3 mousePos, Camera camera) {
 
         // using ScreenToWorldPoint
         Quaternion rot = new Quaternion();

@@ -37,7 +37,7 @@ public class PlayerBehaviourOnline : AbstractObjectPoolBehaviour<SingleBulletBeh
             // clicks before the next physics step fire one bullet.
             fireBullet = true;
             // Camera.main must exist.
-            Quaternion newRot = CalcNewRoation(Input.mousePosition, Camera.main);
+            Quaternion newRot = CalcNewRotation(Input.mousePosition, Camera.main);
             transform.rotation = newRot;
 
         }
@@ -71,7 +71,7 @@ public class PlayerBehaviourOnline : AbstractObjectPoolBehaviour<SingleBulletBeh
     /// </summary>
     /// <param name="mousePos"></param>
     /// <param name="camera"></param>
-    private Quaternion CalcNewRoation(Vector3 mousePos, Camera camera)
+    private Quaternion CalcNewRotation(Vector3 mousePos, Camera camera)
     {
         Quaternion retVal = new Quaternion();
         //project a new camera position.

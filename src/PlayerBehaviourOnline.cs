@@ -15,10 +15,10 @@ public class PlayerBehaviourOnline : AbstractObjectPoolBehaviour<SingleBulletBeh
     private void Awake()
     {
         //parent for instantations
-        var childComponent = new GameObject("Bullet Pool");
+        var bulletPool = new GameObject("Bullet Pool");
         // This is a separate root at the origin, so pooled bullets don't move or rotate with the
         // player.
-        bulletParent = childComponent.transform;
+        bulletParent = bulletPool.transform;
         bulletParent.position = Vector3.zero;
     }
 

@@ -73,12 +73,12 @@ public class RoamerAIController : AbstractAIController {
     /// </summary>
     protected virtual void OnHealthChanged(object sender, KillableNotDeadArgs e) {
         float eachWidth = 1f * killable.StartingHealth / healthPips.Count;
-        int remaining = Mathf.FloorToInt((killable.StartingHealth - killable.CurrentHealth) / eachWidth);
-        if (remaining > 0 && killable.CurrentHealth == killable.StartingHealth) {
-            Debug.LogError(eachWidth + " " + remaining);
+        int pipsToHide = Mathf.FloorToInt((killable.StartingHealth - killable.CurrentHealth) / eachWidth);
+        if (pipsToHide > 0 && killable.CurrentHealth == killable.StartingHealth) {
+            Debug.LogError(eachWidth + " " + pipsToHide);
         }
         for (int i = 0; i < healthPips.Count; i++) {
-            if (i < remaining) {
+            if (i < pipsToHide) {
                 healthPips[healthPips.Count - 1 - i].enabled = false;
             }
             else {

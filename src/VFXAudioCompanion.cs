@@ -78,7 +78,7 @@ public class VFXAudioCompanion : MonoBehaviour
     {
         // The float Range includes both ends. For pitchMinMax (0.9, 1.1), any value from 0.9 to
         // 1.1 can come out.
-        float randPitch = UnityEngine.Random.Range(range.x, range.y);
-        mixer.SetFloat(name, randPitch);
+        float randomValue = UnityEngine.Random.Range(range.x, range.y);
+        mixer.SetFloat(name, randomValue);
     }
 }

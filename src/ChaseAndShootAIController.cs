@@ -94,8 +94,6 @@ public class ChaseAndShootAIController : AbstractAIController
     private Vector3 ChooseFollowGoal()
     {
         Vector3 g;
-        Vector3 followDirection = (this.target.position - this.transform.position);
-        Vector3 fd = followDirection.normalized;
 
         float radianChoice = Random.Range(0, 2 * Mathf.PI);
         g = this.target.transform.position +

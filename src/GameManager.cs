@@ -1,4 +1,3 @@
-using Cinemachine.Utility;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -144,7 +143,7 @@ public class GameManager : Singleton<GameManager>
 
         if (PlayerPrefs.HasKey("IsMuted"))
         {
-            isMuted = PlayerPrefs.GetInt("IsMuted") == 1 ? true : false;
+            isMuted = PlayerPrefs.GetInt("IsMuted") == 1;
         }
         else
         {

@@ -65,7 +65,7 @@ public class MakerAIController : AbstractAIController, IObjectPool
             {
                 // Only renderers tagged "HP Pip" count as pips.
                 if(rs[i].gameObject.CompareTag("HP Pip"))
-                this  .healthPips.Add(rs[i]);
+                    this.healthPips.Add(rs[i]);
             }
         }
 

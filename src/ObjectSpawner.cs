@@ -171,7 +171,7 @@ public class ObjectSpawner : ScriptableObject, ISerializationCallbackReceiver, I
                 poolObj.Disable();
 
                 // The result is ignored; the object may already be out of released.
-                if(released.Remove(poolObj)) { }                
+                released.Remove(poolObj);
                 items.Add(poolObj);
             }
             else

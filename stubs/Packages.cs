@@ -39,12 +39,6 @@ namespace Cinemachine
     }
 }
 
-namespace Cinemachine.Utility
-{
-    /// <summary>GameManager imports this namespace and calls none of it.</summary>
-    internal static class UnityVectorExtensions { }
-}
-
 namespace UnityEngine.Networking.Types
 {
     public enum NetworkID : ulong
